@@ -1,0 +1,20 @@
+using System;
+
+namespace Dawn.Gooey
+{
+    public abstract class ChoiceContentPanel : ContentPanel
+    {
+        public event EventHandler<PanelChoiceArgs> Choice;
+
+        protected virtual void OnChoice(int choice)
+        {
+            var archs = new PanelChoiceArgs(choice);
+            Choice?.Invoke(this, archs);
+        }
+
+        /// <summary>
+        /// The index used when the user has not picked anything.
+        /// </summary>
+        public abstract int DefaultChoice { get; }
+    }
+}
