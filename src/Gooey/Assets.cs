@@ -13,6 +13,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using Daybreak.Core;
 using Daybreak.Gooey;
+using pribetro = Dawn.Gooey.fb;
 
 namespace Dawn.Gooey
 {

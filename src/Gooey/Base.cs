@@ -18,6 +18,7 @@ using Daybreak.Core;
 using Daybreak.i18n;
 using Daybreak.Win32;
 using Daybreak.Gooey;
+using pribetro = Dawn.Gooey.fb;
 
 namespace Dawn.Gooey
 {

@@ -6,7 +6,7 @@ using System;
 using Daybreak.Win32;
 using System.Security.Principal;
 using System.Security.AccessControl;
-using Daybreak.Core.Constants;
+using static Daybreak.Core.Constants;
 using System.Threading.Tasks;
 
 namespace Dawn.Setup

@@ -1,3 +1,4 @@
+using Daybreak.Core;
 using System.Threading;
 
 namespace Dawn.Setup
