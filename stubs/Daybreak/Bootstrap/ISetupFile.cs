@@ -1,0 +1,20 @@
+// Stand-in for the maker's shared library: a file that the setup config lists.
+namespace Daybreak.Bootstrap
+{
+    public interface ISetupFile
+    {
+        string FileName { get; }
+        long FileSize { get; }
+        string Sha256 { get; }
+
+        /// <summary>
+        /// Where the file lies on the server, relative to the server's address.
+        /// </summary>
+        string Url { get; }
+
+        /// <summary>
+        /// True when the file at path has this file's size and SHA-256.
+        /// </summary>
+        bool Validate(string path);
+    }
+}
