@@ -30,9 +30,6 @@ namespace Dawn.Setup
         {
             foreach (var rule in Rules)
             {
-                // netsh adds a second rule under a name already in use, so a repair first drops
-                // the old one; a missing rule there is not an error.
-                DeleteRule(rule.Item1);
                 Lumberjack.Log(Lumberjack.Severity.Debug, $"Adding firewall rule '{rule.Item1}' for {rule.Item2}.");
                 if (!Mixins.ExecuteProcessBool("netsh", $"advfirewall firewall add rule name=\"{rule.Item1}\" dir=in action=allow program=\"{rule.Item2}\" enable=yes"))
                 {

@@ -11,17 +11,9 @@ namespace Dawn.Setup
     {
         public override int PercentOfTotalSetup { get { return 1; } }
 
-        /// <summary>
-        /// Null where the system has no common Start menu, so that nothing is written relative to
-        /// the working folder.
-        /// </summary>
         private static string ShortcutPath
         {
-            get
-            {
-                var startMenu = Environment.GetFolderPath(Environment.SpecialFolder.CommonStartMenu);
-                return string.IsNullOrEmpty(startMenu) ? null : Path.Combine(startMenu, "Programs", "Oculus", "Oculus.lnk");
-            }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonStartMenu), "Programs", "Oculus", "Oculus.lnk"); }
         }
 
         public InstallShortcutsStep(DawnSession session, CancellationToken token, InstallProgressTracker tracker) : base(session, token, tracker)
@@ -30,22 +22,15 @@ namespace Dawn.Setup
         protected override bool InstallImpl()
         {
             var shortcutPath = ShortcutPath;
-            if (shortcutPath == null)
-            {
-                Lumberjack.Log(Lumberjack.Severity.Error, "No common Start menu folder for the shortcut.");
-                return false;
-            }
-
             var target = _session.GetSupportPath("oculus-client", "OculusClient.exe");
             Lumberjack.Log(Lumberjack.Severity.Debug, $"Creating shortcut {shortcutPath} to {target}.");
-            Directory.CreateDirectory(Path.GetDirectoryName(shortcutPath));
-
             var shellType = Type.GetTypeFromProgID("WScript.Shell");
             var shell = Activator.CreateInstance(shellType);
             var shortcut = (IWshRuntimeLibrary.IWshShortcut)shellType.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, shell, new object[] { shortcutPath });
             shortcut.TargetPath = target;
             shortcut.WorkingDirectory = Path.GetDirectoryName(target);
             shortcut.IconLocation = target + ",0";
+            Directory.CreateDirectory(Path.GetDirectoryName(shortcutPath));
             shortcut.Save();
             return true;
         }
@@ -53,7 +38,7 @@ namespace Dawn.Setup
         protected override bool UninstallImpl()
         {
             var shortcutPath = ShortcutPath;
-            if (shortcutPath == null || !File.Exists(shortcutPath))
+            if (!File.Exists(shortcutPath))
             {
                 return true;
             }
