@@ -18,7 +18,7 @@ namespace Daybreak.Services.Metrics
         private static string _version;
         private static string _sessionId;
 
-        public static string EventFilePath
+        private static string EventFilePath
         {
             get { return Path.Combine(Logging.LogsFolder, "metrics.jsonl"); }
         }

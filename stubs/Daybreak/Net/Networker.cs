@@ -9,12 +9,10 @@ namespace Daybreak.Net
 {
     public class Networker
     {
-        public Uri BaseAddress { get; }
         public HttpClient Client { get; }
 
         public Networker(Uri baseAddress)
         {
-            BaseAddress = baseAddress;
             Client = new HttpClient { BaseAddress = baseAddress };
         }
 

@@ -15,14 +15,11 @@ namespace Daybreak.Win32
         public enum ServiceAccessRights
         {
             SERVICE_QUERY_CONFIG = 0x1,
-            SERVICE_CHANGE_CONFIG = 0x2,
             SERVICE_QUERY_STATUS = 0x4,
             SERVICE_ENUMERATE_DEPENDENTS = 0x8,
             SERVICE_START = 0x10,
             SERVICE_STOP = 0x20,
-            SERVICE_PAUSE_CONTINUE = 0x40,
             SERVICE_INTERROGATE = 0x80,
-            SERVICE_USER_DEFINED_CONTROL = 0x100,
         }
 
         public class ServiceAccessRule
