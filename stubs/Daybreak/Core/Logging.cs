@@ -21,7 +21,7 @@ namespace Daybreak.Core
         public static TextWriter CreateLogFile(string fileName)
         {
             Directory.CreateDirectory(LogsFolder);
-            return new StreamWriter(Path.Combine(LogsFolder, fileName), append: true);
+            return new StreamWriter(new FileStream(Path.Combine(LogsFolder, fileName), FileMode.Append, FileAccess.Write, FileShare.ReadWrite));
         }
     }
 }
