@@ -39,7 +39,7 @@ namespace Dawn
             {
                 { "step", step },
                 { "progression_type", progressionType },
-                { "unattended", _flags?.UnattendedMode ?? false },
+                { "unattended", _flags.UnattendedMode },
             });
         }
 

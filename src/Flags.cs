@@ -32,12 +32,24 @@ namespace Dawn
             {
                 switch (args[i].ToLowerInvariant())
                 {
-                    case "/uninstall": flags.UninstallMode = true; break;
-                    case "/repair": flags.RepairMode = true; break;
-                    case "/repairruntime": flags.RepairRuntimeOnly = true; break;
-                    case "/unattended": flags.UnattendedMode = true; break;
-                    case "/diagnostic": flags.DiagnosticMode = true; break;
-                    case "/bypasshotfixcheck": flags.BypassHotfixCheck = true; break;
+                    case "/uninstall":
+                        flags.UninstallMode = true;
+                        break;
+                    case "/repair":
+                        flags.RepairMode = true;
+                        break;
+                    case "/repairruntime":
+                        flags.RepairRuntimeOnly = true;
+                        break;
+                    case "/unattended":
+                        flags.UnattendedMode = true;
+                        break;
+                    case "/diagnostic":
+                        flags.DiagnosticMode = true;
+                        break;
+                    case "/bypasshotfixcheck":
+                        flags.BypassHotfixCheck = true;
+                        break;
                     case "/source":
                         if (++i == args.Length)
                         {

@@ -25,7 +25,7 @@ namespace Dawn
 
         public void UpdateStepComplete(ulong done, ulong total)
         {
-            var fraction = total == 0 ? 1f : (float)done / total;
+            var fraction = (float)done / total;
             PercentComplete?.Invoke(this, _finishedPercent + _stepPercent * fraction);
         }
     }

@@ -21,7 +21,8 @@ namespace Dawn.Setup
         protected override bool InstallImpl()
         {
             Lumberjack.Log(Lumberjack.Severity.Debug, $"Setting {VariableName}={_session.InstallPath}");
-            using (var key = Registry.LocalMachine.CreateSubKey(EnvironmentKey))
+            using (var hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var key = hk.CreateSubKey(EnvironmentKey))
             {
                 if (key == null)
                 {
@@ -36,7 +37,8 @@ namespace Dawn.Setup
 
         protected override bool UninstallImpl()
         {
-            using (var key = Registry.LocalMachine.OpenSubKey(EnvironmentKey, writable: true))
+            using (var hk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var key = hk.OpenSubKey(EnvironmentKey, writable: true))
             {
                 key?.DeleteValue(VariableName, throwOnMissingValue: false);
             }

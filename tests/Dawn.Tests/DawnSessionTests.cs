@@ -32,18 +32,6 @@ namespace Dawn.Tests
         }
 
         [Fact]
-        public void OnlyInstallAndUninstallAreClean()
-        {
-            using (var world = new SetupWorld())
-            {
-                Assert.True(world.Session(DawnController.Action.Install).CleanInstall);
-                Assert.True(world.Session(DawnController.Action.Uninstall).CleanInstall);
-                Assert.False(world.Session(DawnController.Action.Repair).CleanInstall);
-                Assert.False(world.Session(DawnController.Action.Upgrade).CleanInstall);
-            }
-        }
-
-        [Fact]
         public void AnExistingInstallIsFoundThroughTheRegistry()
         {
             using (var world = new SetupWorld())

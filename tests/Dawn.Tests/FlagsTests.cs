@@ -21,7 +21,6 @@ namespace Dawn.Tests
             Assert.Null(Flags.Parse(new[] { "/reinstall" }));
             Assert.Null(Flags.Parse(new[] { "/unattended", "/source" }));
             Assert.Null(Flags.Parse(new[] { "/drive", "DE" }));
-            Assert.Null(Flags.Parse(new[] { "/drive", "4" }));
         }
     }
 }

@@ -204,6 +204,25 @@ namespace Dawn.Tests
         }
 
         [Fact]
+        public void ARuntimeOnlyRepairSkipsRedistributablesAndTheUninstaller()
+        {
+            var repair = _world.Session(DawnController.Action.Repair, "/repair", "/repairruntime");
+
+            // With nothing downloaded and no install folder, only a skip succeeds.
+            Assert.True(Install(Step<InstallRedistributablesStep>(repair)));
+            Assert.True(Install(Step<InstallUninstallerStep>(repair)));
+            Assert.Null(OpenLocalMachine(UninstallKey));
+
+            Directory.CreateDirectory(_world.InstallPath);
+            Install(Step<InstallUninstallerStep>());
+            Step<InstallUninstallerStep>(repair).Uninstall();
+            using (var key = OpenLocalMachine(UninstallKey))
+            {
+                Assert.NotNull(key);
+            }
+        }
+
+        [Fact]
         public void TheProductKeyMakesTheNextRunARepair()
         {
             Assert.True(Install(Step<CreateRegistryKeysStep>()));

@@ -5,12 +5,6 @@ namespace Daybreak.Bootstrap
     {
         string FileName { get; }
         long FileSize { get; }
-        string Sha256 { get; }
-
-        /// <summary>
-        /// Where the file lies on the server, relative to the server's address.
-        /// </summary>
-        string Url { get; }
 
         /// <summary>
         /// True when the file at path has this file's size and SHA-256.

@@ -32,12 +32,12 @@ namespace Daybreak.Core
 
         public static event EventHandler<WroteMessageEventArgs> WroteMessage;
 
-        private static readonly object _lock = new object();
+        private static readonly object Lock = new object();
         private static TextWriter _writer;
 
         public static void Initialise(Func<string, TextWriter> logFileFactory, string fileName, string version)
         {
-            lock (_lock)
+            lock (Lock)
             {
                 _writer = logFileFactory(fileName);
                 _writer.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} ---- {fileName} version {version} ----");
@@ -47,7 +47,7 @@ namespace Daybreak.Core
 
         public static void Log(Severity severity, string message)
         {
-            lock (_lock)
+            lock (Lock)
             {
                 if (_writer != null)
                 {

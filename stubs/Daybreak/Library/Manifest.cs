@@ -3,7 +3,6 @@ namespace Daybreak.Library.Models
 {
     public class Manifest
     {
-        public string CanonicalName { get; set; }
         public string Version { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Daybreak.Services.Metrics
 {
     public static class MetricsClient
     {
-        private static readonly object _lock = new object();
+        private static readonly object Lock = new object();
         private static Task _written = Task.CompletedTask;
         private static string _product;
         private static string _version;
@@ -39,7 +39,7 @@ namespace Daybreak.Services.Metrics
         public static void LogEvent(string eventName, IDictionary<string, object> fields)
         {
             var line = JsonConvert.SerializeObject(new { time = DateTime.UtcNow, product = _product, version = _version, session = _sessionId, @event = eventName, fields });
-            lock (_lock)
+            lock (Lock)
             {
                 _written = _written.ContinueWith(_ => Append(line), TaskScheduler.Default);
             }
@@ -50,7 +50,7 @@ namespace Daybreak.Services.Metrics
         /// </summary>
         public static Task Completion()
         {
-            lock (_lock)
+            lock (Lock)
             {
                 return _written;
             }

@@ -76,7 +76,7 @@ namespace Daybreak.Net
 
         private static async Task Transfer(Networker networker, ISetupFile file, string path, Action<long> progress, CancellationToken token, DownloadStats stats)
         {
-            using (var response = await networker.Client.GetAsync(file.Url, HttpCompletionOption.ResponseHeadersRead, token).ConfigureAwait(false))
+            using (var response = await networker.Client.GetAsync(file.FileName, HttpCompletionOption.ResponseHeadersRead, token).ConfigureAwait(false))
             {
                 response.EnsureSuccessStatusCode();
                 stats.StartTransferTime = DateTime.Now;
