@@ -349,9 +349,9 @@ namespace Dawn.Gooey
             var installLocationCtrler = new InstallLocationController();
             installLocationCtrler.InstallLocationPicker.Margin = new Thickness(0.0, 24.0, 0.0, 42.0);
             // Preselection needs an exact string match with a list entry, trailing backslash
-            // included; when nothing matches, IndexOf returns -1.
+            // included; when nothing matches, the first entry is preselected.
             installLocationCtrler.InstallLocationPicker.SelectedIndex =
-                installLocationCtrler.InstallLocationPicker.Source.IndexOf(installPath);
+                Math.Max(0, installLocationCtrler.InstallLocationPicker.Source.IndexOf(installPath));
 
             Children.Add(installLocationCtrler.InstallLocationPicker);
         }

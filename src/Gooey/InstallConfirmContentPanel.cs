@@ -68,9 +68,9 @@ namespace Dawn.Gooey
 
             var locationController = new InstallLocationController();
             locationController.InstallLocationPicker.Margin = new Thickness(0, 24, 0, 42);
-            // A path not in the list gives index -1, and OnContinue would then throw.
+            // A path not in the list preselects the first entry.
             locationController.InstallLocationPicker.SelectedIndex =
-                locationController.InstallLocationPicker.Source.IndexOf(installPath);
+                Math.Max(0, locationController.InstallLocationPicker.Source.IndexOf(installPath));
             Children.Add(locationController.InstallLocationPicker);
         }
 

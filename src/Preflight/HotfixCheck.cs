@@ -31,9 +31,9 @@ namespace Dawn.Preflight
         return true;
       }
 
-      var search = new ManagementObjectSearcher(
+      using var search = new ManagementObjectSearcher(
         $"SELECT * FROM Win32_QuickFixEngineering WHERE HotFixID = \"{DirectXHotfixId}\" OR HotFixID = \"{Sha2HotfixId}\"");
-      var hotfixes = search.Get();
+      using var hotfixes = search.Get();
       // Both IDs must be found: a result holding just one of them counts 1 and fails.
       return hotfixes.Count == 2;
     }

@@ -113,7 +113,7 @@ namespace Dawn.Setup
                             Interlocked.Increment(ref downloadedFiles);
                             // Reused files add their full size at once, so progress can jump ahead
                             // before any bytes are transferred.
-                            _downloadedBytes += setupFile.FileSize;
+                            Interlocked.Add(ref _downloadedBytes, setupFile.FileSize);
 
                             OnDownloadFileCompleted(new DownloaderFileCompletedEventArgs(setupFile));
                             OnDownloadProgressChanged(new DownloaderProgressChangedEventArgs(_downloadedBytes, _totalBytes));
@@ -132,7 +132,7 @@ namespace Dawn.Setup
                         // to the same _downloadedBytes total.
                         var progressCallback = new Action<long>((downloadedBytesDelta) =>
                         {
-                            _downloadedBytes += downloadedBytesDelta;
+                            Interlocked.Add(ref _downloadedBytes, downloadedBytesDelta);
                             OnDownloadProgressChanged(new DownloaderProgressChangedEventArgs(_downloadedBytes, _totalBytes, downloadedBytesDelta));
                         });
                         var reportStats = new Action<FileDownloader.DownloadStats>((stats) =>

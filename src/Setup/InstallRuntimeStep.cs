@@ -43,14 +43,14 @@ namespace Dawn.Setup
             Lumberjack.Log(Lumberjack.Severity.Debug, "Attempting to start the Runtime service.");
             try
             {
-                var controller = new ServiceController
+                using var controller = new ServiceController
                 {
                     ServiceName = "SELDEREXService",
                 };
 
                 controller.Start();
-                // Blocks with no timeout until the service reports Running.
-                controller.WaitForStatus(ServiceControllerStatus.Running);
+                // A service that does not report Running within 30 seconds fails the step.
+                controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
 
                 Lumberjack.Log(Lumberjack.Severity.Debug, "Done.  Waiting for Runtime to initialize.");
 
@@ -135,7 +135,7 @@ namespace Dawn.Setup
             Lumberjack.Log(Lumberjack.Severity.Debug, "Attempting to stop the Runtime service.");
             try
             {
-                var controller = new ServiceController
+                using var controller = new ServiceController
                 {
                     ServiceName = "SELDEREXService",
                 };
