@@ -13,7 +13,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using Daybreak.Core;
 using Daybreak.Gooey;
-using pribetro = Dawn.Gooey.fb;
 
 namespace Dawn.Gooey
 {
@@ -99,30 +98,30 @@ namespace Dawn.Gooey
     /// </summary>
     public static class OrphanStrings
     {
-        public static string WindowTitle => pribetro.t("Link Setup", "Window title for the Link Setup application.");
+        public static string WindowTitle => fb.t("Link Setup", "Window title for the Link Setup application.");
 
-        public static string ExitConfirmationAlertBoxTitle => pribetro.t("Confirm", "Title text of a Yes/No dialog box.");
+        public static string ExitConfirmationAlertBoxTitle => fb.t("Confirm", "Title text of a Yes/No dialog box.");
 
-        public static string ExitConfirmationAlertBoxText => pribetro.t("Are you sure you want to exit?", "Body of a Yes/No dialog box, displayed when the user attempts to quit the application.");
+        public static string ExitConfirmationAlertBoxText => fb.t("Are you sure you want to exit?", "Body of a Yes/No dialog box, displayed when the user attempts to quit the application.");
 
-        public static string InstallTitle => pribetro.t("Install Link Software", "Title text on confirm installation and downloading/installing screens.");
+        public static string InstallTitle => fb.t("Install Link Software", "Title text on confirm installation and downloading/installing screens.");
         
         public static class StatusTexts
         {
-            public static string Working => pribetro.t("Working…", "Status text, displayed alongside an indeterminate progress spinner; displayed while the installer performs short chunks of work.");
-            public static string CleaningUp => pribetro.t("Cleaning up…", "Status text, displayed alongside an indeterminate progress spinner; displayed when an installation is cancelled, while the installer reverts its work.");
-            public static string VerifyingSystemSetup => pribetro.t("Verifying system setup…", "Status text, displayed alongside an indeterminate progress spinner; displayed while the installer confirms the computer meets install requirements.");
+            public static string Working => fb.t("Working…", "Status text, displayed alongside an indeterminate progress spinner; displayed while the installer performs short chunks of work.");
+            public static string CleaningUp => fb.t("Cleaning up…", "Status text, displayed alongside an indeterminate progress spinner; displayed when an installation is cancelled, while the installer reverts its work.");
+            public static string VerifyingSystemSetup => fb.t("Verifying system setup…", "Status text, displayed alongside an indeterminate progress spinner; displayed while the installer confirms the computer meets install requirements.");
         }
 
         public static class Buttons
         {
-            public static string Repair => pribetro.t("Repair", "Button label to repair (reinstall, preserving data) an existing Link installation.");
+            public static string Repair => fb.t("Repair", "Button label to repair (reinstall, preserving data) an existing Link installation.");
 
-            public static string Uninstall => pribetro.t("Uninstall", "Button label to uninstall an existing Link installation.");
+            public static string Uninstall => fb.t("Uninstall", "Button label to uninstall an existing Link installation.");
 
-            public static string Update => pribetro.t("Update", "Button label to update an existing Link installation.");
+            public static string Update => fb.t("Update", "Button label to update an existing Link installation.");
 
-            public static string OpenOculus => pribetro.t("Open Link", "Button label to launch the existing Link installation, exiting the installer.");
+            public static string OpenOculus => fb.t("Open Link", "Button label to launch the existing Link installation, exiting the installer.");
         }
     }
 }

@@ -18,7 +18,6 @@ using Daybreak.Core;
 using Daybreak.i18n;
 using Daybreak.Win32;
 using Daybreak.Gooey;
-using pribetro = Dawn.Gooey.fb;
 
 namespace Dawn.Gooey
 {
@@ -84,8 +83,8 @@ namespace Dawn.Gooey
 
         public UninstallConfirmContentPanel()
         {
-            Children.Add(new TitleTextBlock(pribetro.t("Uninstall Link?", "Title text on the 'confirm you want to uninstall Link software and drivers' screen.")));
-            Children.Add(new BodyTextBlock(pribetro.t("Are you sure you want to uninstall? This will remove all Link software and drivers, as well as any apps you’ve downloaded through the Link Store.", "Body text on the 'Uninstall Link?' confirmation screen.")));
+            Children.Add(new TitleTextBlock(fb.t("Uninstall Link?", "Title text on the 'confirm you want to uninstall Link software and drivers' screen.")));
+            Children.Add(new BodyTextBlock(fb.t("Are you sure you want to uninstall? This will remove all Link software and drivers, as well as any apps you’ve downloaded through the Link Store.", "Body text on the 'Uninstall Link?' confirmation screen.")));
         }
 
         /// <summary>
@@ -119,7 +118,7 @@ namespace Dawn.Gooey
     {
         public UninstallFinishContentPanel()
         {
-            Children.Add(new TitleTextBlock(pribetro.t("Uninstall Complete", "Title text on the 'Link software and drivers have been uninstalled' screen, displayed immediately before the application quits.")));
+            Children.Add(new TitleTextBlock(fb.t("Uninstall Complete", "Title text on the 'Link software and drivers have been uninstalled' screen, displayed immediately before the application quits.")));
         }
 
         /// <summary>
@@ -224,10 +223,10 @@ namespace Dawn.Gooey
 
         private void UpdateStrings()
         {
-            _titleBlock.Text = pribetro.t("Welcome to Link", "Title text on the first screen displayed when starting the installer.");
+            _titleBlock.Text = fb.t("Welcome to Link", "Title text on the first screen displayed when starting the installer.");
             // The {newline} token is replaced with a line feed, splitting the text onto two lines.
-            _bodyBlock.Text = pribetro.t("First, you'll install the Brightfield Quest Link app. After that, you'll create a Brightfield account and set up your hardware. {newline}Make sure you’re connected to the internet to begin.", "Body text on the first screen displayed when starting the installer. {newline} is a substitution token and will be replaced by a line break.", new Dictionary<string, string> { { "newline", "\n" } });
-            _continueButton.Text = pribetro.t("Get Started", "Button label to advance to the next screen, on the first screen displayed when starting the installer.");
+            _bodyBlock.Text = fb.t("First, you'll install the Brightfield Quest Link app. After that, you'll create a Brightfield account and set up your hardware. {newline}Make sure you’re connected to the internet to begin.", "Body text on the first screen displayed when starting the installer. {newline} is a substitution token and will be replaced by a line break.", new Dictionary<string, string> { { "newline", "\n" } });
+            _continueButton.Text = fb.t("Get Started", "Button label to advance to the next screen, on the first screen displayed when starting the installer.");
         }
 
         public override List<SleekTextButton> GetButtons()
@@ -249,11 +248,11 @@ namespace Dawn.Gooey
 
         public TermsOfServiceContentPanel()
         {
-            Children.Add(new TitleTextBlock(pribetro.t_legal("Review Terms and Conditions", "Title text on the Privacy Policy & Terms of Service screen.")));
+            Children.Add(new TitleTextBlock(fb.t_legal("Review Terms and Conditions", "Title text on the Privacy Policy & Terms of Service screen.")));
             // The two Uri arguments are given in the order of the numbered link tokens: privacy
             // policy for (0), terms of service for (1).
             Children.Add(new BodyTextBlock(
-                pribetro.t_legal("I’ve read and agree to the Supplemental Brightfield [Privacy Policy](0) and [Terms of Service](1).", "Body text on the Privacy Policy & Terms of Service screen. Text between brackets will be linkified; the (0) denotes the Privacy Policy link, (1) the ToS link. (Tokens of the form [text](number) need to be translated, where 'text' can be replaced by localised text, and the brackets and parenthesised number must remain adjacent and unchanged.)"),
+                fb.t_legal("I’ve read and agree to the Supplemental Brightfield [Privacy Policy](0) and [Terms of Service](1).", "Body text on the Privacy Policy & Terms of Service screen. Text between brackets will be linkified; the (0) denotes the Privacy Policy link, (1) the ToS link. (Tokens of the form [text](number) need to be translated, where 'text' can be replaced by localised text, and the brackets and parenthesised number must remain adjacent and unchanged.)"),
                 new Uri("https://www.brightfield.example/legal/privacy-policy/"),
                 new Uri("https://www.brightfield.example/legal/supplemental-terms-of-service/")
             ));
@@ -263,11 +262,11 @@ namespace Dawn.Gooey
         {
             var cancelButton = new SleekTextButton
             {
-                Text = pribetro.t_legal("Decline", "Button label to reject privacy policy / terms of service."),
+                Text = fb.t_legal("Decline", "Button label to reject privacy policy / terms of service."),
                 IsPrimary = false
             };
             cancelButton.Click += (sender, args) => { OnCancel(); };
-            var continueButton = new SleekTextButton { Text = pribetro.t_legal("Agree", "Button label to accept privacy policy / terms of service.") };
+            var continueButton = new SleekTextButton { Text = fb.t_legal("Agree", "Button label to accept privacy policy / terms of service.") };
             continueButton.Click += (sender, args) => { OnContinue(); };
             return new List<SleekTextButton> { cancelButton, continueButton };
         }
@@ -334,16 +333,16 @@ namespace Dawn.Gooey
         {
             Children.Add(new TitleTextBlock(OrphanStrings.InstallTitle));
             Children.Add(new BodyTextBlock(
-                pribetro.t("The Brightfield Quest Link app needs at least {required_space} of space.", "Body text on the final 'confirm you want to install Link software and drivers' screen. {required_space} is a substitution token and will be replaced by a filesize.",
+                fb.t("The Brightfield Quest Link app needs at least {required_space} of space.", "Body text on the final 'confirm you want to install Link software and drivers' screen. {required_space} is a substitution token and will be replaced by a filesize.",
                     new Dictionary<string, string> { { "required_space", Shlwapi.FormatByteSize(requiredBytes) } })
             ));
             Children.Add(new LinkBlock(
-                pribetro.t("Learn more", "Link to the Help Center page"),
+                fb.t("Learn more", "Link to the Help Center page"),
                 "https://www.brightfield.example/help/quest/articles/headsets-and-accessories/oculus-rift-s/install-app-for-link/"
             ));
             Children.Add(new SleekRule() { Margin = new Thickness(0.0, 24.0, 0.0, 18.0) });
 
-            var installSectionTextBlock = new InstallSectionTextBlock(pribetro.t("LOCATION", "Heading of the section that specifies where the app will be installed. A folder path appears below this block of text. Needs to be uppercased."));
+            var installSectionTextBlock = new InstallSectionTextBlock(fb.t("LOCATION", "Heading of the section that specifies where the app will be installed. A folder path appears below this block of text. Needs to be uppercased."));
             Children.Add(installSectionTextBlock);
 
             var installLocationCtrler = new InstallLocationController();
@@ -372,7 +371,7 @@ namespace Dawn.Gooey
 
         public override List<SleekTextButton> GetButtons()
         {
-            var continueButton = new SleekTextButton { Text = pribetro.t("Install Now", "Button label to immediately begin installing Link software and drivers.") };
+            var continueButton = new SleekTextButton { Text = fb.t("Install Now", "Button label to immediately begin installing Link software and drivers.") };
             continueButton.Click += (sender, args) => { OnContinue(); };
             return new List<SleekTextButton> { continueButton };
         }
@@ -418,7 +417,7 @@ namespace Dawn.Gooey
                 if (value)
                 {
                     ProgressBar.ProgressValue = 0.0;
-                    StatusBlock.Text = pribetro.t("Installing…", "Brief status text on the 'finished downloading, now installing Link software and drivers' screen, displayed below an indeterminate progressbar.");
+                    StatusBlock.Text = fb.t("Installing…", "Brief status text on the 'finished downloading, now installing Link software and drivers' screen, displayed below an indeterminate progressbar.");
                 }
             }
         }
@@ -426,7 +425,7 @@ namespace Dawn.Gooey
         /// As a field initialiser, the abbreviation is fetched once when the panel is created and
         /// keeps that text for the panel's lifetime.
         /// </summary>
-        private string SecondsAbbriviation = pribetro.t("s", "abbreviation for 'second'. This will be used to display download speed and will be preceeded by a measure of data size, e.g. '10 MB / s'");
+        private string SecondsAbbriviation = fb.t("s", "abbreviation for 'second'. This will be used to display download speed and will be preceeded by a measure of data size, e.g. '10 MB / s'");
         /// <summary>
         /// Takes a percentage from 0 to 100 and scales it to the same 0 to 1 fraction the download
         /// uses: 40 becomes 0.4.
@@ -467,8 +466,8 @@ namespace Dawn.Gooey
     {
         public FinishContentPanel()
         {
-            Children.Add(new TitleTextBlock(pribetro.t("Installed", "Title text on the 'Link software and drivers have been installed' screen.")));
-            Children.Add(new BodyTextBlock(pribetro.t("Next you’ll create a Brightfield account and set up your headset.",
+            Children.Add(new TitleTextBlock(fb.t("Installed", "Title text on the 'Link software and drivers have been installed' screen.")));
+            Children.Add(new BodyTextBlock(fb.t("Next you’ll create a Brightfield account and set up your headset.",
                 "Body text on the Link software and drivers have been installed' screen.")));
         }
 
