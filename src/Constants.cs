@@ -7,7 +7,7 @@ namespace Dawn
     public static class Constants
     {
         /// <summary>
-        /// Fixed integer with no use shown here; other code compares against it.
+        /// This installer's gestalt: the installed copy's and the setup config's are compared against it.
         /// </summary>
         public const int Gestalt = 2;
 

@@ -55,7 +55,7 @@ namespace Dawn
             // nothing is installed. Anything above 2 was written by a newer installer than this
             // one, so every mode refuses it before the flags are looked at.
             var installedGestalt = Daybreak.Core.Constants.InstalledGestalt ?? Daybreak.Core.Constants.InstalledLegacyGestalt;
-            if (installedGestalt > 2)
+            if (installedGestalt > Constants.Gestalt)
             {
                 return Action.FailOutdated;
             }
@@ -77,7 +77,7 @@ namespace Dawn
                 {
                     return Action.FailNothingToUninstall;
                 }
-                else if (installedGestalt <= 2)
+                else if (installedGestalt <= Constants.Gestalt)
                 {
                     return Action.Uninstall;
                 }
@@ -88,11 +88,11 @@ namespace Dawn
                 {
                     return Action.Install;
                 }
-                else if (installedGestalt < 2)
+                else if (installedGestalt < Constants.Gestalt)
                 {
                     return Action.Upgrade;
                 }
-                else if (installedGestalt == 2)
+                else if (installedGestalt == Constants.Gestalt)
                 {
                     return Action.Repair;
                 }
@@ -155,7 +155,7 @@ namespace Dawn
             // Forwards each log message with a non-negative severity to analytics. It is
             // subscribed before any window work, so setup-time log lines are captured too.
             Lumberjack.WroteMessage += delegate(object s, Lumberjack.WroteMessageEventArgs a) {
-                if ((int)a.Severity >= 0)
+                if (a.Severity >= Lumberjack.Severity.Info)
                 {
                     DawnAnalytics.LogMessage(a.Message, a.Severity);
                 }

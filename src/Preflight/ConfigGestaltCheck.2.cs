@@ -17,7 +17,7 @@ namespace Dawn.Preflight {
             var requiredApps = new HashSet<string>(_session.Config.Applications.Select(
                 app => app.CanonicalName));
 
-            return _session.Config.Gestalt <= 2 &&
+            return _session.Config.Gestalt <= Dawn.Constants.Gestalt &&
                    requiredApps.Contains("oculus-librarian") &&
                    requiredApps.Contains("oculus-runtime") &&
                    requiredApps.Contains("oculus-drivers") &&

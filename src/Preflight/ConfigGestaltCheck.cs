@@ -20,7 +20,7 @@ namespace Dawn.Preflight
     {
         var appNames = new HashSet<string>(_session.Config.Applications.Select(app => app.CanonicalName));
         // A Gestalt of 3 fails even when every required application is listed.
-        return _session.Config.Gestalt <= 2 && appNames.Contains("oculus-librarian") &&
+        return _session.Config.Gestalt <= Dawn.Constants.Gestalt && appNames.Contains("oculus-librarian") &&
                appNames.Contains("oculus-runtime") && appNames.Contains("oculus-drivers") &&
                appNames.Contains("oculus-home") && appNames.Contains("oculus-client");
     }

@@ -23,7 +23,7 @@ namespace Dawn.Setup
         /// Guards the shared BandwidthMonitor, which several download tasks report into at once.
         /// </summary>
         private static readonly object BandwithLock = new object();
-        private const int MaxConcurrentDownloads = 12;
+        private const int MaxConcurrentDownloads = Dawn.Constants.Network.MaxConcurrency;
 
         public event EventHandler<DownloaderProgressChangedEventArgs> DownloadProgressChanged;
         public event EventHandler<DownloaderFileCompletedEventArgs> DownloadFileCompleted;
