@@ -364,8 +364,7 @@ namespace Dawn.Gooey
             // The picker is found by name in the logical tree because the panel keeps no field for
             // it.
             var box = LogicalTreeHelper.FindLogicalNode(this, "boxLocation") as DawnComboBox;
-            var location = box.Source[box.SelectedIndex];
-            installPath = location.ToString();
+            installPath = box.Source[box.SelectedIndex];
             base.OnContinue();
         }
 

@@ -8,8 +8,8 @@ namespace Dawn.Gooey
 
         protected virtual void OnChoice(int choice)
         {
-            var archs = new PanelChoiceArgs(choice);
-            Choice?.Invoke(this, archs);
+            var args = new PanelChoiceArgs(choice);
+            Choice?.Invoke(this, args);
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace Dawn.Gooey
             // The picker is found by name rather than kept in a field, which relies on the
             // "boxLocation" name.
             var installLocationPicker  = LogicalTreeHelper.FindLogicalNode(this, "boxLocation") as DawnComboBox;
-            installPath = installLocationPicker.Source[installLocationPicker.SelectedIndex].ToString();
+            installPath = installLocationPicker.Source[installLocationPicker.SelectedIndex];
 
             // installPath must be set before listeners hear Continue.
             base.OnContinue();

@@ -45,9 +45,9 @@ namespace Dawn.Setup
             // reconfigure or delete it.
             var rights = WindowsServiceSecurity.ServiceAccessRights.SERVICE_QUERY_CONFIG | WindowsServiceSecurity.ServiceAccessRights.SERVICE_QUERY_STATUS | WindowsServiceSecurity.ServiceAccessRights.SERVICE_ENUMERATE_DEPENDENTS | WindowsServiceSecurity.ServiceAccessRights.SERVICE_START | WindowsServiceSecurity.ServiceAccessRights.SERVICE_INTERROGATE;
             var rule = new WindowsServiceSecurity.ServiceAccessRule(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null), rights, AccessControlType.Allow);
-            var acl2 = new WindowsServiceSecurity(service);
-            acl2.AddAccessRule(rule);
-            acl2.Persist();
+            var security = new WindowsServiceSecurity(service);
+            security.AddAccessRule(rule);
+            security.Persist();
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Dawn.Setup
 
             var requiredFiles = _session.Config.RequiredFiles.Count;
             var downloadedFiles = 0;
-            var iterator = 0;
+            var nextFileIndex = 0;
 
             var runningTasks = new List<Task<bool>>();
 
@@ -93,13 +93,13 @@ namespace Dawn.Setup
             // count of finished files reaches the number of required files.
             while (downloadedFiles < requiredFiles)
             {
-                while (iterator < requiredFiles && runningTasks.Count < MaxConcurrentDownloads)
+                while (nextFileIndex < requiredFiles && runningTasks.Count < MaxConcurrentDownloads)
                 {
                     token.ThrowIfCancellationRequested();
 
                     // ElementAt on a non-list collection walks from the start on each call, so
                     // with n files the cost grows with n squared.
-                    var setupFile = _session.Config.RequiredFiles.ElementAt(iterator++);
+                    var setupFile = _session.Config.RequiredFiles.ElementAt(nextFileIndex++);
                     var fileDownloadPath = _session.GetDownloadCachePath(setupFile.FileName);
 
                     // A cached file that still validates counts as done without a task. One that
@@ -256,7 +256,7 @@ namespace Dawn.Setup
             }
             if (requiredFileNames.Count > 0)
             {
-                string missingFileNames = requiredFileNames.Aggregate("", (current, setupFile) => current + (setupFile + " "));
+                string missingFileNames = requiredFileNames.Aggregate("", (current, fileName) => current + (fileName + " "));
                 Lumberjack.Log(Lumberjack.Severity.Error, "Corrupt offline install bundle!  Missing files: " + missingFileNames);
                 return false;
             }

@@ -64,8 +64,7 @@ namespace Dawn.Setup
                 return true;
             }
 
-            var success = Mixins.ExecuteProcessBool(_session.GetSupportPath("oculus-drivers", "oculus-driver.exe"), "--mode unattended --installType uninstall");
-            return success;
+            return Mixins.ExecuteProcessBool(_session.GetSupportPath("oculus-drivers", "oculus-driver.exe"), "--mode unattended --installType uninstall");
         }
     }
 }
