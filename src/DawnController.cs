@@ -152,7 +152,7 @@ namespace Dawn
             _session = new DawnSession(flags, action);
             DawnAnalytics.Initialise(flags, _session.Networker);
             
-            // Forwards each log message with a non-negative severity to analytics. It is
+            // Forwards each log message of Info severity or above to analytics. It is
             // subscribed before any window work, so setup-time log lines are captured too.
             Lumberjack.WroteMessage += delegate(object s, Lumberjack.WroteMessageEventArgs a) {
                 if (a.Severity >= Lumberjack.Severity.Info)
